@@ -5,9 +5,6 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The engine stand-in is one static world, as Unity's is: the tests take turns.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class GameTests
 {
     static MoneySystem Money => ResourceManager.GetInstance().MoneySystem;
