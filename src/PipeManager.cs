@@ -290,8 +290,8 @@ public class PipeManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Each call to Pipe.Rotate already turns count quarters visually, so count &gt; 1 over-rotates
-    /// the sprite, while the mask turns count times.
+    /// Each call to Pipe.Rotate aims at count quarters from the same unmoved rotation, so the
+    /// tweens share one end: the sprite turns count quarters, as the mask does.
     /// </summary>
     public void Rotate(int i, int j, int count = 1)
     {

@@ -21,7 +21,7 @@ public class ShitWall : MonoBehaviour
             Lose();
         }
         // Example: InitPos 0, TopPos 10, MaxLives 5, Lives 3 puts the wall at 10 - 10*3/5 = 4; the
-        // product is integer before dividing.
+        // product is a float, so the division keeps any fraction.
         this.transform.position = new Vector3(this.transform.position.x, TopPos - (TopPos - InitPos) * Lives / MaxLives, this.transform.position.z);
     }
 
